@@ -1,0 +1,30 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BMSphere : MonoBehaviour
+{
+    void Start()
+    {
+        StartCoroutine(Do());
+    }
+
+    private IEnumerator Do()
+    {
+        // Shrinks by 0.001 per axis each frame, so the shrink speed depends on frame rate. From
+        // scale 1 it takes about 1000 frames. Only x is checked, then the scale is set to zero and
+        // the object destroyed.
+        while (transform.localScale.x > 0)
+        {
+            //shrink spehere
+            Vector3 temp = transform.localScale;
+            temp -= new Vector3(f,f,f);
+            transform.localScale = temp;
+            yield return null;
+        }
+        transform.localScale = Vector3.zero;
+        Destroy(gameObject);
+    }
+
+    float f = .001f;
+}

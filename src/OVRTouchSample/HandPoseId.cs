@@ -1,0 +1,13 @@
+namespace OVRTouchSample
+{
+	/// <summary>
+	/// Poses a hand can take.
+	/// </summary>
+	public enum HandPoseId
+	{
+		Default,
+		Generic,
+		PingPongBall,
+		Controller
+	}
+}
