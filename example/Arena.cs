@@ -69,7 +69,7 @@ public static class Arena
         var test = ScriptableObject.CreateInstance<BMActionTest>();
         Record(rig, Fireball, null, (5, charge, "r"), (35, shot, "r"));
         BendingMove introR = Record(rig, IntroR, null, (5, streamCharge, "r"));
-        BendingMove introL = Record(rig, IntroL, introR, (5, streamCharge, "l"));
+        BendingMove introL = Record(rig, IntroL, introR, (5, streamCharge, "l"), (9, test, "l"));
         Record(rig, Straight, introL, (30, ScriptableObject.CreateInstance<BMActionFireStream>(), null));
         Record(rig, Ward, null, (3, test, "a"), (20, test, "b"), (39, test, "c"));
     }
