@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Destroyed at the end of the frame in which t seconds have passed.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.destroys.Add((obj, Engine.time + t));
 
+        /// <summary>Components on active objects.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object => Physics.All<T>();
+
         public static T Instantiate<T>(T original) where T : Object =>
             Engine.Instantiate(original as GameObject, null, null) as T;
 
