@@ -204,7 +204,7 @@ public static class Arena
         pm.gongSoundPrefab = Sound3D(Make("GongSound", Vector3.zero, prefabs), "gong_hit").gameObject;
         GameObject stream = Make("FireStream", Vector3.zero, prefabs);
         FireStream fs = stream.AddComponent<FireStream>();
-        fs.collPS = Particles("Stream", stream.transform, 100f);
+        fs.collPS = Particles("Stream", stream.transform, 150f);
         var collision = fs.collPS.collision;
         collision.enabled = true;
         pm.fireStreamPrefab = stream;

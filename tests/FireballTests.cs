@@ -6,6 +6,8 @@ using Xunit;
 
 public class FireballTests
 {
+    public FireballTests() => World.Load();
+
     /// <summary>Faces the target, performs the fireball move and returns the projectile just after the shot.</summary>
     private static Projectile Shoot(Vector3 target)
     {
@@ -16,26 +18,23 @@ public class FireballTests
         return Object.FindObjectsOfType<Projectile>().Single();
     }
 
-    private static GameObject[] Clones(string name) =>
-        Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name + "(Clone)").ToArray();
-
     [Fact]
     public void ChargeSitsOnTheNamedHandForTwoSecondsAndTheShotFliesAlongTheHand()
     {
         Projectile p = Shoot(new Vector3(-10f, 0f, -10f));
         Transform rtarget = Arena.Recognition.RHandTargeting;
-        Assert.Single(Clones("FireballCharge"), c => c.transform.parent == rtarget);
+        Assert.Single(World.Clones("FireballCharge"), c => c.transform.parent == rtarget);
         Assert.True(Vector3.Distance(p.transform.position, rtarget.position) < 0.2f);
         Vector3 v = p.Rigidbody.velocity;
         Assert.Equal(11f, v.magnitude, 3);
         Assert.True(Vector3.Angle(v, rtarget.forward) < 1f && Vector3.Angle(v, new Vector3(-1f, 0f, -1f)) < 1f);
 
         ScriptableObject.CreateInstance<BMActionProjectileCharge>().Execute(null, 1f, "l", 0f);
-        Assert.Single(Clones("FireballCharge"), c => c.transform.parent == Arena.Recognition.LHandTargeting);
+        Assert.Single(World.Clones("FireballCharge"), c => c.transform.parent == Arena.Recognition.LHandTargeting);
         Engine.Run(1.75f);
-        Assert.Single(Clones("FireballCharge"));
+        Assert.Single(World.Clones("FireballCharge"));
         Engine.Run(0.3f);
-        Assert.Empty(Clones("FireballCharge"));
+        Assert.Empty(World.Clones("FireballCharge"));
     }
 
     [Fact]
@@ -47,8 +46,8 @@ public class FireballTests
         Assert.False(p.GetComponent<Collider>().enabled);
         Assert.Equal(0f, p.GetComponentInChildren<ParticleSystem>().emission.rateOverTime);
         Assert.True(p.Rigidbody.isKinematic);
-        Assert.True(Clones("EnviroHitSound").Single().GetComponent<AudioSource>().isPlaying);
-        Transform impact = Clones("Impact").Single().transform;
+        Assert.True(World.Clones("EnviroHitSound").Single().GetComponent<AudioSource>().isPlaying);
+        Transform impact = World.Clones("Impact").Single().transform;
         Assert.True(Vector3.Angle(impact.forward, Arena.Headset.head.position - p.transform.position) < 1f);
 
         Assert.False(Arena.Barrel.GetComponent<BoxCollider>().enabled);
@@ -71,7 +70,7 @@ public class FireballTests
         Engine.Run(0.5f);
         Assert.False(p);
         Assert.False(Arena.Box.solid.activeSelf);
-        Assert.Empty(Clones("Impact"));
+        Assert.Empty(World.Clones("Impact"));
 
         p = Shoot(new Vector3(-10f, 0f, -10f));
         Engine.Run(9.5f);
@@ -98,14 +97,14 @@ public class FireballTests
     {
         Shoot(Arena.Gong.transform.position);
         Engine.Run(0.5f);
-        Assert.Single(Clones("GongSound"));
-        Assert.Single(Clones("EnviroHitSound"));
+        Assert.Single(World.Clones("GongSound"));
+        Assert.Single(World.Clones("EnviroHitSound"));
         Assert.True(Arena.Gong.GetComponentInChildren<Rigidbody>().velocity.magnitude > 0.1f);
 
         Shoot(Arena.Gong.transform.position + new Vector3(0f, 0f, 1f));
         Engine.Run(0.5f);
-        Assert.Equal(2, Clones("EnviroHitSound").Length);
-        Assert.Empty(Clones("GongSound"));
+        Assert.Equal(2, World.Clones("EnviroHitSound").Length);
+        Assert.Empty(World.Clones("GongSound"));
         Assert.Equal(0f, Arena.Gong.GetComponentInChildren<Rigidbody>().velocity.magnitude);
     }
 
@@ -121,6 +120,6 @@ public class FireballTests
         Assert.True(p.GetComponent<MeshRenderer>().enabled);
         Assert.False(p.Rigidbody.isKinematic);
         Assert.True(Vector3.Distance(p.transform.position, Vector3.zero) > 5f);
-        Assert.Empty(Clones("Impact"));
+        Assert.Empty(World.Clones("Impact"));
     }
 }

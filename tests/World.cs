@@ -38,6 +38,9 @@ public static class World
 
     public static int Count(string text) => Log.ToString().Split(text).Length - 1;
 
+    public static GameObject[] Clones(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name + "(Clone)").ToArray();
+
     public static AudioSource Playing(string sound) =>
         Arena.Sounds.gameObject.GetComponents<AudioSource>().FirstOrDefault(s => s.clip.name == sound && s.isPlaying);
 }
