@@ -260,8 +260,8 @@ public static class Arena
         Confetti = Particles("Confetti", null).gameObject;
         Level = new GameObject("LevelController").AddComponent<LevelController>();
         (Level.golem, Level.fireBowlTriggers, Level.glow, Level.confetti, Level.usedPoints) = (golem, Bowls, Glow, Confetti, new List<Vector3>());
-        foreach (var (area, position, size) in new[] { ("front", new Vector3(0f, 0f, 12f), new Vector3(6f, 0f, 4f)),
-            ("left", new Vector3(-12f, 0f, 0f), new Vector3(4f, 0f, 6f)), ("right", new Vector3(12f, 0f, 0f), new Vector3(4f, 0f, 6f)) })
+        foreach (var (area, position, size) in new[] { ("front", new Vector3(0f, 0f, 14f), new Vector3(12f, 0f, 8f)),
+            ("left", new Vector3(-14f, 0f, 0f), new Vector3(8f, 0f, 12f)), ("right", new Vector3(14f, 0f, 0f), new Vector3(8f, 0f, 12f)) })
         {
             GameObject g = Make("SpawnArea", position);
             g.tag = area;

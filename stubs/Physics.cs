@@ -126,13 +126,15 @@ namespace UnityEngine
                 ps.Step();
             }
             Collider[] cols = All<Collider>().Where(c => c.Live).ToArray();
+            Bounds[] bounds = cols.Select(c => c.bounds).ToArray();
+            Rigidbody[] bodies = cols.Select(c => c.attachedRigidbody).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cols.Length; i++)
             {
                 for (int j = i + 1; j < cols.Length; j++)
                 {
                     Collider a = cols[i], b = cols[j];
-                    if (a.attachedRigidbody == b.attachedRigidbody || !a.Live || !b.Live || !a.bounds.Intersects(b.bounds)) continue;
+                    if (bodies[i] == bodies[j] || !bounds[i].Intersects(bounds[j]) || !a.Live || !b.Live) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     if (a.isTrigger || b.isTrigger)
