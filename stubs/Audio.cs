@@ -91,10 +91,10 @@ namespace UnityEngine.Audio
 
     public sealed class AudioMixerSnapshot : Object
     {
-        internal AudioMixerSnapshot(AudioMixer mixer) { audioMixer = mixer; }
+        private readonly AudioMixer mixer;
 
-        public AudioMixer audioMixer { get; }
+        internal AudioMixerSnapshot(AudioMixer mixer) { this.mixer = mixer; }
 
-        public void TransitionTo(float timeToReach) => audioMixer.currentSnapshot = this;
+        public void TransitionTo(float timeToReach) => mixer.currentSnapshot = this;
     }
 }

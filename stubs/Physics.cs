@@ -178,7 +178,6 @@ namespace UnityEngine
 
     public struct ParticleCollisionEvent
     {
-        public Vector3 intersection;
     }
 
     public sealed class ParticleSystem : Component
@@ -230,20 +229,12 @@ namespace UnityEngine
             pending += rate * Time.fixedDeltaTime;
             int n = (int)pending;
             pending -= n;
-            Vector3 o = transform.position, dir = transform.forward;
-            Collider first = null;
-            float best = float.MaxValue;
-            foreach (Collider c in Physics.All<Collider>().Where(c => c.Live && !c.isTrigger))
-            {
-                float t = Physics.Enter(c.bounds, o, dir);
-                if (t >= 0f && t < best) (first, best) = (c, t);
-            }
+            Collider first = Physics.All<Collider>().Where(c => c.Live && !c.isTrigger)
+                .Select(c => (c, t: Physics.Enter(c.bounds, transform.position, transform.forward)))
+                .Where(x => x.t >= 0f).OrderBy(x => x.t).Select(x => x.c).FirstOrDefault();
             if (n == 0 || first == null) return;
             hit = first.gameObject;
-            for (int i = 0; i < n; i++)
-            {
-                events.Add(new ParticleCollisionEvent { intersection = o + dir * best });
-            }
+            events.AddRange(new ParticleCollisionEvent[n]);
             Engine.SendTo(hit, "OnParticleCollision", gameObject);
         }
     }
