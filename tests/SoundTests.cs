@@ -73,6 +73,9 @@ public class SoundTests
         Engine.Run(60f);
         Assert.False(atmo);
         Assert.Null(Source("crow"));
+        SoundManager.Play("atmo_base");
+        SoundManager.Pause("atmo_base");
+        Assert.False(Source("atmo_base").isPlaying);
     }
 
     [Fact]

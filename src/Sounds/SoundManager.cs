@@ -148,15 +148,16 @@ namespace Sounds
             if (!ps.source)
                 return;
 
-            // ps is a copy of the list entry; only the coroutines started below see the new
-            // fadeOut and loop values.
-            ps.options.fadeOut = fadeOut;
-            Inst.StartCoroutine(FadeOutImmediatelyRoutine(ps));
-
             if (ps.options.loop)
             {
+                // Started with the unmodified copy, so the entry it removes matches the list's.
                 Inst.StartCoroutine(WaitForAudioEndRoutine(ps));
             }
+
+            // ps is a copy of the list entry; only the coroutine started below sees the new
+            // fadeOut value.
+            ps.options.fadeOut = fadeOut;
+            Inst.StartCoroutine(FadeOutImmediatelyRoutine(ps));
 
             ps.options.loop = false;
             ps.source.loop = false;
