@@ -16,7 +16,11 @@ public static class Program
         Debug.Log($"[example] calibrated: arm length {Arena.Recognition.PlayerProps.armLength:F2} m, overlay shown: {Arena.Overlay.activeSelf}, {Playing()}");
         Debug.Log("[example] the fireball move, aimed at the fire bowls");
         Arena.Headset.Play(Arena.Fireball);
-        Engine.Run(2f);
+        Engine.Run(0.4f);
+        Projectile shot = Object.FindObjectsOfType<Projectile>().FirstOrDefault();
+        Debug.Log($"[example] actions: charge on {Arena.Recognition.RHandTargeting.GetComponentInChildren<ParticleSystem>()?.gameObject.name}, "
+            + $"projectile at {shot?.transform.position} flying {shot?.Rigidbody.velocity}");
+        Engine.Run(1.6f);
         Debug.Log($"[example] fire bowls burning: {string.Join(", ", Arena.Bowls.Select(b => b.Burning))}; {Playing()}");
         for (int i = 0; i < 4; i++)
         {
