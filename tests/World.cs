@@ -36,8 +36,6 @@ public static class World
 
     public static bool Logged(string text) => Log.ToString().Contains(text);
 
-    public static int Count(string text) => Log.ToString().Split(text).Length - 1;
-
     public static GameObject[] Clones(string name) =>
         UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name + "(Clone)").ToArray();
 
