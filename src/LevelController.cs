@@ -369,8 +369,9 @@ public class LevelController : SpawnScript{
         return UnityEngine.Random.Range(min,max);
     }
 
-    public void waituntilZeroGolems(){
+    public IEnumerator waituntilZeroGolems(){
         while (GameObject.FindGameObjectsWithTag("Golem").Length != 0) {
+            yield return null;
         }
 	}
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -104,7 +105,11 @@ public class LevelTests
         Arena.Level.StartCoroutine(Arena.Level.LevelSpawnCoroutine(Arena.Level.golem));
         Transform golem = Golems().Single().transform;
         float before = Vector3.Distance(golem.position, Vector3.zero);
+        bool cleared = false;
+        IEnumerator AwaitNoGolems() { yield return Arena.Level.waituntilZeroGolems(); cleared = true; }
+        Arena.Level.StartCoroutine(AwaitNoGolems());
         Engine.Run(2f);
+        Assert.False(cleared);
         Assert.Equal(before - 2f, Vector3.Distance(golem.position, new Vector3(0f, 0.5f, 0f)), 1);
 
         Arena.Face(golem.position);
@@ -112,6 +117,7 @@ public class LevelTests
         Engine.Run(1.5f);
         Assert.Empty(Golems());
         Assert.Single(World.Clones("Impact"));
+        Assert.True(cleared);
     }
 
     [Fact]
