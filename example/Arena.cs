@@ -103,10 +103,10 @@ public static class Arena
         Headset.transform.rotation = Quaternion.LookRotation(new Vector3(d.x, 0f, d.z));
     }
 
-    /// <summary>Holds Return for a frame in the measuring pose, then stands idle.</summary>
-    public static void Calibrate()
+    /// <summary>Holds Return for a frame in the measuring pose (the default body's T-pose), then stands idle.</summary>
+    public static void Calibrate(BMRecData? measuringPose = null)
     {
-        Headset.Play(t => TPose);
+        Headset.Play(t => measuringPose ?? TPose);
         Engine.Run(0.02f);
         Input.SetKey(KeyCode.Return, true);
         Engine.Run(0.02f);

@@ -20,6 +20,14 @@ public class BendingMoveTests
         return p;
     }
 
+    /// <summary>The pose on a body whose arms hang 0.15 m lower and reach 1.3 times as far.</summary>
+    private static BMRecData Longer(BMRecData p)
+    {
+        Vector3 c = new Vector3(0f, 1.3f, 0f), down = new Vector3(0f, 0.15f, 0f);
+        (p.rhandPos, p.lhandPos) = (c + (p.rhandPos - down - c) * 1.3f, c + (p.lhandPos - down - c) * 1.3f);
+        return p;
+    }
+
     [Fact]
     public void PerformedMoveRunsItsActionsAndSucceeds()
     {
@@ -97,6 +105,16 @@ public class BendingMoveTests
         Engine.Run(0.8f);
         Assert.True(World.Logged("### Recognized: Ward"));
         Assert.True(World.Logged("execution success"));
+
+        // A body unlike the default: its shoulders are the adjusted anchors.
+        World.Load();
+        Arena.Calibrate(Longer(Arena.TPose));
+        Assert.Equal(1.3f, Arena.Recognition.PropAdjustments.armScaleFactor, 3);
+        Arena.Headset.Play(t => Longer(Pitched(Arena.Ward.At(t), -35f)));
+        Engine.Run(0.8f);
+        // Recognition and execution both turn the arms about the player's own shoulders.
+        foreach (string score in new[] { @"Recognized: Ward</b>, with: ([\d.]+)", @"-> Result: ([\d.]+)" })
+            Assert.InRange(float.Parse(Regex.Match(World.Log.ToString(), score).Groups[1].Value, CultureInfo.InvariantCulture), 0.98f, 1f);
     }
 
     [Fact]
@@ -135,10 +153,10 @@ public class BendingMoveTests
     public void BodyPropsCompareGivesHeightArmLevelAndArmScale()
     {
         var from = new BodyProps { headHeight = 1.7f, headToArmLevelDist = 0.25f, armLength = 0.75f };
-        var to = new BodyProps { headHeight = 1.8f, headToArmLevelDist = 0.3f, armLength = 0.85f };
+        var to = new BodyProps { headHeight = 1.8f, headToArmLevelDist = 0.3f, armLength = 1.5f };
         BodyPropAdjustments a = BodyProps.Compare(from, to);
         Assert.Equal(0.1f, a.headHeightDelta, 4);
         Assert.Equal(0.05f, a.headToArmLevelDistDelta, 4);
-        Assert.Equal(1.1f, a.armScaleFactor, 4);
+        Assert.Equal(2f, a.armScaleFactor, 4);
     }
 }

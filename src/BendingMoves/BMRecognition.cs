@@ -206,7 +206,7 @@ namespace BendingMoves {
                 // Fresh copy per move, because the x-rotation normalisation depends on each move's
                 // own anchors.
                 xRotNormRecData = new List<BMRecData>(defaultNormRecData);
-                BMRecData.NormalizeXRotSeperate(ref xRotNormRecData, abm.BendingMove.ArmXRotationAnchorR, abm.BendingMove.ArmXRotationAnchorL);
+                BMRecData.NormalizeXRotSeperate(ref xRotNormRecData, abm.AdjustedArmXRotationAnchorR, abm.AdjustedArmXRotationAnchorL);
                 sim = BMRecData.Compare(
                   abm.AdjustedRecData,
                   xRotNormRecData,
@@ -251,7 +251,7 @@ namespace BendingMoves {
       if(bm.ArmsXRotNormalization) {
         // Modifies the passed list in place; this is the recognition list, which RecognizeRoutine
         // replaces next cycle.
-        BMRecData.NormalizeXRotSeperate(ref normRecogData, bm.ArmXRotationAnchorR, bm.ArmXRotationAnchorL);
+        BMRecData.NormalizeXRotSeperate(ref normRecogData, abm.AdjustedArmXRotationAnchorR, abm.AdjustedArmXRotationAnchorL);
       }
       // init charge score
       float chargeScore = 0f;
@@ -282,7 +282,7 @@ namespace BendingMoves {
         norm = BMRecData.GetNormalizationSetting(recData);
         BMRecData.Normalize(ref recData, norm);
         if(bm.ArmsXRotNormalization) {
-          xRotNorm = BMRecData.GetXRotNormalizationSetting(recData, bm.ArmXRotationAnchorR, bm.ArmXRotationAnchorL);
+          xRotNorm = BMRecData.GetXRotNormalizationSetting(recData, abm.AdjustedArmXRotationAnchorR, abm.AdjustedArmXRotationAnchorL);
           BMRecData.NormalizeXRot(ref recData, xRotNorm);
         }
         execData.Add(recData);

@@ -22,7 +22,7 @@ namespace BendingMoves {
       return new BodyPropAdjustments {
         headHeightDelta = to.headHeight - from.headHeight,
         headToArmLevelDistDelta = to.headToArmLevelDist - from.headToArmLevelDist,
-        armScaleFactor = 1f + (to.armLength - from.armLength)
+        armScaleFactor = to.armLength / from.armLength
       };
     }
   }
