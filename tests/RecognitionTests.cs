@@ -28,5 +28,9 @@ public class RecognitionTests
         Assert.Equal(1f, BMRecData.Compare(list[0], list[1], weights), 3);
         Assert.InRange(BMRecData.Compare(list[0], list[2], weights), 0f, 0.95f);
         Assert.Equal(1f, BMRecData.Compare(list, new List<BMRecData>(list), 3, weights), 4);
+
+        // A weight edited in the inspector counts at once: equal poses still score 1.
+        Engine.Set(weights, ("head", 0f));
+        Assert.Equal(1f, BMRecData.Compare(list[0], list[0], weights), 4);
     }
 }

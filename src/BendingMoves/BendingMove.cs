@@ -28,14 +28,15 @@ namespace BendingMoves {
       [SerializeField] private float rhand = 1f;
       [SerializeField] private float lhand = 1f;
       /// <summary>
-      /// Cached total of the three weights, kept in step with them only by the constructors.
+      /// Total of the three weights as the constructors set it; Sum adds the weights themselves, so
+      /// an edit in the inspector counts.
       /// </summary>
       [SerializeField, HideInInspector] private float sum = 3f;
 
       public float Head => head;
       public float RHand => rhand;
       public float LHand => lhand;
-      public float Sum => sum;
+      public float Sum => head + rhand + lhand;
 
       public BMWeights() {
         head = 1f;
