@@ -154,6 +154,7 @@ namespace UnityEngine.Events
         private UnityAction<T0> calls;
 
         public void AddListener(UnityAction<T0> call) => calls += call;
+        public void RemoveListener(UnityAction<T0> call) => calls -= call;
         public void Invoke(T0 arg0) => calls?.Invoke(arg0);
     }
 }

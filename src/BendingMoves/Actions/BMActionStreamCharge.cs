@@ -23,8 +23,10 @@ namespace BendingMoves.Actions {
       GameObject go = Object.Instantiate(PrefabsManager.Inst.fireStreamChargePrefab, target.position, target.rotation, target);
       // Runs on BMRecognition because a ScriptableObject cannot host coroutines.
       BMRecognition.Inst.StartCoroutine(DisableStreamRoutine(go));
-      // Listeners are added on every Execute and never removed, so repeated calls stack the same
-      // handlers.
+      // Removed before they are added, so repeated calls keep one subscription of each handler.
+      BMRecognition.Inst.OnBMStart.RemoveListener(BMStart);
+      BMRecognition.Inst.OnBMSuccess.RemoveListener(BMSuccess);
+      BMRecognition.Inst.OnBMFail.RemoveListener(BMFail);
       BMRecognition.Inst.OnBMStart.AddListener(BMStart);
       BMRecognition.Inst.OnBMSuccess.AddListener(BMSuccess);
       BMRecognition.Inst.OnBMFail.AddListener(BMFail);
