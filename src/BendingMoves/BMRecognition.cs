@@ -230,7 +230,7 @@ namespace BendingMoves {
               Debug.Log($"<b>### Recognized followup: {bestABM.BendingMove.BMName}</b>, with: {bestScore}");
               // Weighted average by sample count, e.g. 0.8 over 10 samples and a cached 0.6 over
               // 30 gives (8 + 18) / 40 = 0.65.
-              bestScore = ((bestScore * (float)recognitionLength) + (cache.score * cache.bm.RecData.Count)) / ((float)recognitionLength + cache.bm.RecData.Count);
+              bestScore = ((bestScore * recognitionLength) + (cache.score * cache.bm.RecData.Count)) / (recognitionLength + cache.bm.RecData.Count);
               Debug.Log($"Combined similarity: {bestScore}");
             } else {
               Debug.Log($"<b>### Recognized: {bestABM.BendingMove.BMName}</b>, with: {bestScore}");
@@ -286,8 +286,7 @@ namespace BendingMoves {
           BMRecData.NormalizeXRot(ref recData, xRotNorm);
         }
         execData.Add(recData);
-        BMRecData x = abm.AdjustedRecData[i];
-        float newSim = BMRecData.Compare(x, recData, bm.Weights);
+        float newSim = BMRecData.Compare(abm.AdjustedRecData[i], recData, bm.Weights);
         similaritySum += newSim;
         // Instantiate tutorial spheres
         if(tutorialSpheresActivated) {
