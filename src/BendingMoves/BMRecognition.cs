@@ -34,7 +34,7 @@ namespace BendingMoves {
     #region Fields
     [Header("Setup")]
     [SerializeField] [Tooltip("The resources subfolder path where all bending moves are located")]
-    private string bmResourcesFolder = "BendingMoves";
+    private string bmResourcesFolder = BMOptions.DEFAULT_BENDING_MOVES_RESOURCES_FOLDER;
     [SerializeField] private Transform headTransform;
     [SerializeField] private Transform rhandTransform;
     [SerializeField] private Transform lhandTransform;
@@ -239,7 +239,7 @@ namespace BendingMoves {
           }
         }
         // Sampling is time based at about 100 Hz regardless of frame rate or time scale.
-        yield return new WaitForSecondsRealtime(0.01f);
+        yield return new WaitForSecondsRealtime(BMOptions.REC_SPEED);
       }
     }
     #endregion
@@ -310,7 +310,7 @@ namespace BendingMoves {
         string param;
         BMAction action = bm.GetAction((uint)i, out param);
         action?.Execute(bm, sim, param, chargeScore);
-        yield return new WaitForSecondsRealtime(0.01f);
+        yield return new WaitForSecondsRealtime(BMOptions.REC_SPEED);
       }
       Debug.Log($"-> Result: {sim}");
       if(sim >= bm.ScoreRange.min) {
