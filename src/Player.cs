@@ -30,7 +30,7 @@ public class Player : MonoBehaviour {
     }
 
     public IEnumerator DamageCoroutine() {
-        playerHealth -= 1;
+        playerHealth -= golemDamage;
 
         yield return null;
     }
