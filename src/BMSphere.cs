@@ -17,14 +17,12 @@ public class BMSphere : MonoBehaviour
         while (transform.localScale.x > 0)
         {
             //shrink spehere
-            Vector3 temp = transform.localScale;
-            temp -= new Vector3(f,f,f);
-            transform.localScale = temp;
+            transform.localScale -= new Vector3(shrinkPerFrame, shrinkPerFrame, shrinkPerFrame);
             yield return null;
         }
         transform.localScale = Vector3.zero;
         Destroy(gameObject);
     }
 
-    float f = .001f;
+    float shrinkPerFrame = .001f;
 }
