@@ -234,8 +234,7 @@ namespace Sounds
 
         private static PlayingSound GetPlayingSound(string name)
         {
-            PlayingSound ps = Inst.playingSounds.Find(x => x.sound.Name == name);
-            return ps;
+            return Inst.playingSounds.Find(x => x.sound.Name == name);
         }
     }
 }
